@@ -31,6 +31,18 @@ public class BaseDialog : PopupDialog
         _btnCancel.Connect("pressed", this, "OnCancelClick");
         _btnOk = GetNode<TextureButton>("BGs/BtnOK");
         _btnOk.Connect("pressed", this, "OnOkClick");
+        Connect("about_to_show", this, "OnAboutToShow");
+    }
+
+    /// <summary>
+    /// Shows the MessageTexture given since _Ready, such as a page's hint, before the dialog pops up.
+    /// </summary>
+    public void OnAboutToShow()
+    {
+        if (MessageTexture != null)
+        {
+            _messageTextureRect.Texture = MessageTexture;
+        }
     }
 
     public override void _UnhandledKeyInput(InputEventKey ev)

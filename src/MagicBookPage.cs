@@ -143,9 +143,9 @@ public class MagicBookPage : Node2D
     {
         if (_hintDialog != null && HintTexture != null)
         {
-            // The usage count is not raised here, so viewing hints does not use up the limit.
             _hintDialog.MessageTexture = HintTexture;
             _hintDialog.PopupCentered();
+            _gcfg.ResumeUseAlert();
         }
     }
 
