@@ -317,11 +317,14 @@ namespace Godot
                     nodes[i]._UnhandledInput(inputEvent);
                 }
             }
-            for (int i = nodes.Count - 1; i >= 0 && !_inputHandled && inputEvent is InputEventKey key; i--)
+            if (inputEvent is InputEventKey key)
             {
-                if (!nodes[i].IsFreed)
+                for (int i = nodes.Count - 1; i >= 0 && !_inputHandled; i--)
                 {
-                    nodes[i]._UnhandledKeyInput(key);
+                    if (!nodes[i].IsFreed)
+                    {
+                        nodes[i]._UnhandledKeyInput(key);
+                    }
                 }
             }
         }
