@@ -54,7 +54,7 @@ public static class Game
                 tree.PushInput(new InputEventMouseMotion { Position = at });
                 break;
             case "touch" when hasPoint:
-                tree.PushInput(new InputEventScreenTouch { Pressed = true, Position = at });
+                tree.PushInput(new InputEventScreenTouch { Position = at });
                 break;
             case "drag" when hasPoint:
                 tree.PushInput(new InputEventScreenDrag { Position = at });

@@ -95,8 +95,6 @@ namespace Godot
     public class InputEventScreenTouch : InputEvent
     {
         public Vector2 Position { get; set; }
-
-        public bool Pressed { get; set; }
     }
 
     public class InputEventScreenDrag : InputEvent

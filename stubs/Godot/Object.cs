@@ -71,7 +71,6 @@ namespace Godot
     public enum Error
     {
         Ok,
-        Failed,
         FileNotFound,
         FileCorrupt,
         InvalidParameter
