@@ -44,14 +44,15 @@ public class LevelNum : Control
 
     public void OnClick(InputEvent inputEvent)
     {
-        // Mouse needs a left press; a touch event of any kind, press or release, opens the book.
+        // Mouse needs a left press; a touch event of any kind, press or release, opens the book. A
+        // locked level opens nothing.
         if (inputEvent is InputEventMouseButton e)
         {
             if (e.ButtonIndex == (int)ButtonList.Left && e.Pressed == true)
             {
                 // Index is stored globally before the scene change because this node is freed with
                 // the old scene.
-                if (BookScene != null)
+                if (BookScene != null && LevelState != LEVEL_STATE_LOCKED)
                 {
                     _gcfg.SelectLevelIndex = LevelIndex;
                     GetTree().ChangeSceneTo(BookScene);
@@ -60,7 +61,7 @@ public class LevelNum : Control
         }
         else if (inputEvent is InputEventScreenTouch touchEvent)
         {
-            if (BookScene != null)
+            if (BookScene != null && LevelState != LEVEL_STATE_LOCKED)
             {
                 _gcfg.SelectLevelIndex = LevelIndex;
                 GetTree().ChangeSceneTo(BookScene);

@@ -149,6 +149,8 @@ public class JobTests : GameTest
         Play("click StartButton");
         Assert.True(At<TextureRect>(Cells + "LevelNum/Complete").Visible);
         Assert.True(At<TextureRect>(Cells + "LevelNum2/Lock").Visible);
+        Play("click " + Cells + "LevelNum2/BG");
+        Assert.IsType<LevelSelector>(Tree.CurrentScene);
         Play("click " + Cells + "LevelNum/BG");
         Assert.False(At<TextureButton>(PagePath + "NextLevelButton").Disabled);
     }
@@ -169,6 +171,7 @@ public class JobTests : GameTest
         Play("click " + PagePath + "AlertButton");
         Assert.False(At<BaseDialog>(PagePath + "ConfirmDialog").Visible);
         Start();
+        Config.CompleteLevel(2);
         Play("click StartButton", "click " + Cells + "LevelNum2/BG");
         Assert.False(At<TextureButton>("Page2/MagicBookPage/AlertButton").Visible);
     }
