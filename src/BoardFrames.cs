@@ -7,8 +7,7 @@ public class BoardFrames : Node
 {
     public override void _Ready()
     {
-        NodePath path = new NodePath("AnimationPlayer");
-        var animPlayer = GetNodeOrNull<AnimationPlayer>(path);
+        var animPlayer = GetNodeOrNull<AnimationPlayer>("AnimationPlayer");
         if (animPlayer != null)
         {
             animPlayer.Play("default");

@@ -101,7 +101,7 @@ public class BookLevelSelector : Control
                     PackedScene packedScene = GD.Load<PackedScene>("res://Scenes/Choice/BookLeveInfo.tscn");
                     if (packedScene.CanInstance())
                     {
-                        _infoScene = (BookLeveInfo)packedScene.Instance();
+                        _infoScene = packedScene.Instance<BookLeveInfo>();
                         _infoArea.AddChild(_infoScene);
 
                         _infoScene.Connect("OnBookSelected", this, "OnBookSelected");

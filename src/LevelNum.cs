@@ -11,7 +11,7 @@ public class LevelNum : Control
     public const int LEVEL_STATE_PROCESSING = 2;
 
     [Export(PropertyHint.Enum, "Locked,Completed,Processing")]
-    public int LevelState = 0;
+    public int LevelState = LEVEL_STATE_LOCKED;
 
     [Export()]
     public string LevelNumTitle = "1";
@@ -27,18 +27,18 @@ public class LevelNum : Control
     public override void _Ready()
     {
         _gcfg = GetNode<GlobalConfigs>("/root/GCFG");
-        var levelTitle = (Label)GetNode("LevelTitle");
+        var levelTitle = GetNode<Label>("LevelTitle");
         levelTitle.Text = LevelNumTitle;
         // Any non-locked state hides the lock, so Completed and Processing look alike except for
         // the completed mark.
         if (LevelState != LEVEL_STATE_LOCKED)
         {
-            var lockTextureRect = (TextureRect)GetNode("Lock");
+            var lockTextureRect = GetNode<TextureRect>("Lock");
             lockTextureRect.Visible = false;
         }
-        var bgTextureRect = (TextureRect)GetNode("BG");
+        var bgTextureRect = GetNode<TextureRect>("BG");
         bgTextureRect.Connect("gui_input", this, "OnClick");
-        var completedTextureRect = (TextureRect)GetNode("Complete");
+        var completedTextureRect = GetNode<TextureRect>("Complete");
         completedTextureRect.Visible = (LevelState == LEVEL_STATE_COMPLETED);
     }
 

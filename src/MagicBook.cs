@@ -30,7 +30,7 @@ public class MagicBook : Node2D
         {
             BookPages = new Godot.Collections.Array<PackedScene>();
         }
-        var bookTitle = (Label)GetNode("HUD/BookTitle");
+        var bookTitle = GetNode<Label>("HUD/BookTitle");
         if (BookTitle != null && BookTitle != "")
         {
             bookTitle.Text = BookTitle;

@@ -28,9 +28,8 @@ public class MagicLines : Node2D
         for (int i = 0; i < childCount; i++)
         {
             Node child = GetChild(i);
-            if (child is Line2D)
+            if (child is Line2D line)
             {
-                var line = (Line2D)child;
                 // All lines start hidden; any child Line2D counts toward completion whether or not
                 // it is in the map.
                 line.Visible = false;
