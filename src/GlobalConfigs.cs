@@ -31,7 +31,7 @@ public class GlobalConfigs : Node
     /// <summary>
     /// ConfigFile的加解密Key
     /// </summary>
-    private static byte[] CFK = Encoding.ASCII.GetBytes("CONFIG_FILE_KEY_PLACEHOLDER_0000");
+    private static byte[] configKey = Encoding.ASCII.GetBytes("CONFIG_FILE_KEY_PLACEHOLDER_0000");
 
     /// <summary>
     /// 游戏配置文件存放路径
@@ -41,7 +41,7 @@ public class GlobalConfigs : Node
     /// <summary>
     /// 记录文件的加解密Key
     /// </summary>
-    private static byte[] RFK = Encoding.ASCII.GetBytes("RECORD_FILE_KEY_PLACEHOLDER_0000");
+    private static byte[] recordKey = Encoding.ASCII.GetBytes("RECORD_FILE_KEY_PLACEHOLDER_0000");
 
     /// <summary>
     /// 记录游戏进度以及道具数量的文件存放路径
@@ -56,7 +56,7 @@ public class GlobalConfigs : Node
     {
         _configFile = new ConfigFile();
         // Any load error other than a missing file keeps the defaults and leaves the file alone.
-        Error err = _configFile.LoadEncrypted(configPath, CFK);
+        Error err = _configFile.LoadEncrypted(configPath, configKey);
         if (err == Error.Ok)
         {
             // The flag is stored as the text "True" or "False" rather than as a bool.
@@ -66,19 +66,19 @@ public class GlobalConfigs : Node
         {
             // 文件不存在就新建一个
             _configFile.SetValue("global", "audioEnabled", AudioEnabled.ToString());
-            _configFile.SaveEncrypted(configPath, CFK);
+            _configFile.SaveEncrypted(configPath, configKey);
         }
 
 
         _recordFile = new ConfigFile();
         // A missing progress file is created empty, so later reads fall back to their defaults.
-        err = _recordFile.LoadEncrypted(recordPath, RFK);
+        err = _recordFile.LoadEncrypted(recordPath, recordKey);
         if (err != Error.Ok)
         {
             if (err == Error.FileNotFound)
             {
                 //记录进度文件不存在，则新建一个
-                _recordFile.SaveEncrypted(recordPath, RFK);
+                _recordFile.SaveEncrypted(recordPath, recordKey);
             }
         }
     }
@@ -89,7 +89,7 @@ public class GlobalConfigs : Node
     public void SaveConfigFile()
     {
         _configFile.SetValue("global", "audioEnabled", AudioEnabled.ToString());
-        _configFile.SaveEncrypted(configPath, CFK);
+        _configFile.SaveEncrypted(configPath, configKey);
     }
 
     /// <summary>
@@ -101,8 +101,8 @@ public class GlobalConfigs : Node
         bool ret = false;
         // Counts hints used across all pages; with MAX_ALERT_COUNT at 10, usages 0 through 9 allow
         // a hint.
-        var start = _recordFile.GetValue("Alert", "Usage", "0").ToString().ToInt();
-        if (start < MAX_ALERT_COUNT)
+        var usage = _recordFile.GetValue("Alert", "Usage", "0").ToString().ToInt();
+        if (usage < MAX_ALERT_COUNT)
         {
             ret = true;
         }
@@ -113,14 +113,14 @@ public class GlobalConfigs : Node
     /// <summary>
     /// 使用提醒
     /// </summary>
-    public void ResumeUseAlert()
+    public void UseAlert()
     {
         // Each call raises the stored count by one and saves right away, so the count survives a
         // restart.
-        var start = _recordFile.GetValue("Alert", "Usage", "0").ToString().ToInt();
-        start += 1;
-        _recordFile.SetValue("Alert", "Usage", start.ToString());
-        _recordFile.SaveEncrypted(recordPath, RFK);
+        var usage = _recordFile.GetValue("Alert", "Usage", "0").ToString().ToInt();
+        usage += 1;
+        _recordFile.SetValue("Alert", "Usage", usage.ToString());
+        _recordFile.SaveEncrypted(recordPath, recordKey);
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ public class GlobalConfigs : Node
             {
                 _recordFile.SetValue("LevelState", "C" + levelNum.ToString(), "True");
 
-                _recordFile.SaveEncrypted(recordPath, RFK);
+                _recordFile.SaveEncrypted(recordPath, recordKey);
             }
         }
     }

@@ -23,7 +23,7 @@ public class LevelSelector : Control
         var bookScene = GD.Load<PackedScene>("res://Scenes/MagicBook1.tscn");
         // Completed levels are matched by the title parsed as a number, not by list position.
         var completeLevels = _gcfg.GetCompleteLevels();
-        var multiLevelIdx = 0;
+        var levelIndex = 0;
         foreach (var item in Levels)
         {
             var levelNum = _levelNumScene.Instance<LevelNum>();
@@ -42,8 +42,8 @@ public class LevelSelector : Control
             }
             // Index counts entries in list order, so it matches BookPages order only if both lists
             // line up.
-            levelNum.LevelIndex = multiLevelIdx;
-            multiLevelIdx++;
+            levelNum.LevelIndex = levelIndex;
+            levelIndex++;
             levelNum.BookScene = bookScene;
             _container.AddChild(levelNum);
         }

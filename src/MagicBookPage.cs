@@ -145,7 +145,7 @@ public class MagicBookPage : Node2D
         {
             _hintDialog.MessageTexture = HintTexture;
             _hintDialog.PopupCentered();
-            _gcfg.ResumeUseAlert();
+            _gcfg.UseAlert();
         }
     }
 

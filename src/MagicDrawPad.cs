@@ -149,21 +149,21 @@ public class MagicDrawPad : Node2D
         {
             _currentStartName = nextStartPoint;
             //更新指示线
-            var startPosition = GetNode<MagicPoint>(nextStartPoint);
+            var startPoint = GetNode<MagicPoint>(nextStartPoint);
 
             if (_gcfg.AudioEnabled)
             {
-                AudioStream effect = startPosition.ConnectEffectAudio;
+                AudioStream effect = startPoint.ConnectEffectAudio;
                 if (effect != null)
                 {
                     _audioUtil.PlayStreamAudio(effect);
                 }
             }
 
-            startPosition.IncConnectedTimes();
+            startPoint.IncConnectedTimes();
             _drawIndicator.ClearPoints();
             // The line is cleared and moved so the next drag draws from this point.
-            _drawIndicator.Position = startPosition.Position;
+            _drawIndicator.Position = startPoint.Position;
         }
     }
 
