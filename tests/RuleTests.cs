@@ -4,7 +4,7 @@ using Godot;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on, where a fault would hide.
+/// The rules that play rests on, where a fault would hide.
 /// </summary>
 public class RuleTests : GameTest
 {

@@ -3,9 +3,9 @@ using Godot;
 using Xunit;
 
 /// <summary>
-/// One test a job, played as the example plays it.
+/// One test for each thing a player does, played as the example plays it.
 /// </summary>
-public class JobTests : GameTest
+public class PlayTests : GameTest
 {
     private const string Cells = "ScrollContainer/GridContainer/";
 
